@@ -1,0 +1,13 @@
+using System.Runtime.CompilerServices;
+
+namespace OpenAiAddin
+{
+    /// <summary>
+    /// Where AI output goes: after the selection, or replacing it.
+    /// </summary>
+    public enum PasteAction
+    {
+        PasteAfter,
+        ReplaceSelection
+    }
+}
