@@ -113,7 +113,7 @@ public partial class AiTranslateWindow : MetroWindow
             result = await completion.Translate(text,
                 Model.SourceLanguage,
                 Model.TargetLanguage,
-                forceUnicode: true);
+                noStatus: true);
 
             if (!string.IsNullOrEmpty(completion.ErrorMessage))
             {

@@ -10,6 +10,7 @@ using System.Xml.Serialization;
 using MarkdownMonster;
 using MarkdownMonster.Annotations;
 using MarkdownMonster.Windows;
+using OpenAiAddin.AiImages;
 using Westwind.Utilities;
 using Westwind.Utilities.Configuration;
 

@@ -7,7 +7,7 @@ namespace OpenAiAddin
     /// </summary>
     public enum PasteAction
     {
-        PasteAfter,
+        Append,
         ReplaceSelection
     }
 }

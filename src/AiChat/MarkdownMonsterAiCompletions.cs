@@ -10,7 +10,6 @@ using DiffPlex;
 using DiffPlex.DiffBuilder;
 using OpenAiAddin.Configuration;
 using Westwind.Utilities.Configuration;
-using OpenAiAddin.Utilities;
 using MarkdownMonster.Windows;
 using OpenAiAddin.AiChat;
 using FontAwesome6;

@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 using System.Collections.ObjectModel;
 using MarkdownMonster.Annotations;
 using MarkdownMonster.Windows;
-using OpenAiAddin.Aimages;
+using OpenAiAddin.AiImages;
 using Westwind.AI.Configuration;
 using Westwind.Utilities.Configuration;
 
