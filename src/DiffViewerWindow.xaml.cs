@@ -85,8 +85,15 @@ public partial class DiffViewerWindow : MetroWindow, INotifyPropertyChanged
     public bool IsBusy
     {
         get => _isBusy;
-        set => SetField(ref _isBusy, value);
+        set
+        {
+            SetField(ref _isBusy, value);
+            // Accept binds to IsNotBusy, so it is enabled only while no check runs.
+            OnPropertyChanged(nameof(IsNotBusy));
+        }
     }
+
+    public bool IsNotBusy => !IsBusy;
 
 
 
@@ -95,6 +102,7 @@ public partial class DiffViewerWindow : MetroWindow, INotifyPropertyChanged
     private string _newText;
 
     private string _editText;
+    private string _sourceText;
     private OpenAiAddinConfiguration _configuration;
     private bool _isBusy;
 
@@ -116,6 +124,7 @@ public partial class DiffViewerWindow : MetroWindow, INotifyPropertyChanged
         ColumnWidth = columnWidth;
         Addin = addin;
         OldText = oldText;
+        _sourceText = oldText;
         NewText = newText;
         // EditText stays unwrapped, unlike NewText, so accepted text carries no inserted breaks.
         EditText = newText; // preset for editing
@@ -131,9 +140,9 @@ public partial class DiffViewerWindow : MetroWindow, INotifyPropertyChanged
     /// </summary>
     public async Task<bool> CheckGrammar(string text = null, bool isDictationText = false)
     {
-        // The fallback OldText already holds the inserted line breaks.
+        // The fallback is the text the window was opened with, without the breaks OldText holds.
         if (string.IsNullOrEmpty(text))
-            text = OldText;
+            text = _sourceText;
 
         var completion = new MarkdownMonsterAiCompletions();
 
@@ -166,6 +175,10 @@ public partial class DiffViewerWindow : MetroWindow, INotifyPropertyChanged
                 Status.ShowStatusError(completion.ErrorMessage);
                 return false;
             }
+
+            // "EQ" marks text the service left unchanged.
+            if (result == "EQ")
+                result = text;
 
             NewText = result;
             EditText = result;
