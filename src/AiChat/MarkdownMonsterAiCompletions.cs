@@ -338,9 +338,11 @@ public class MarkdownMonsterAiCompletions
                          $"The actual text to cleanup is the following:\n\n{userPrompt}";
         }
 
-        // Unlike the other operations, nothing here catches exceptions or calls SetError; the
-        // client's result is returned as is.
+        // Unlike the other operations, nothing here catches exceptions; a failed call records the
+        // client's error through SetError.
         var result = await client.Complete(userPrompt, prompt, false) ;
+        if (result == null)
+            SetError(client.ErrorMessage);
         return result;
     }
 
