@@ -7,7 +7,7 @@ namespace OpenAiAddin;
 
 /// <summary>
 /// Prompt record for the completion window. Changing Prompt also raises IsEmpty, and changing
-/// RevisedPrompt raises HasRevisedPrompt, so bindings to those derived flags refresh.
+/// RevisedPrompt raises HasRevisedPrompt and IsEmpty, so bindings to those derived flags refresh.
 /// </summary>
 public class CompletionPrompt : INotifyPropertyChanged
 {
@@ -36,6 +36,7 @@ public class CompletionPrompt : INotifyPropertyChanged
             _revisedPrompt = value;
             OnPropertyChanged();
             OnPropertyChanged(nameof(HasRevisedPrompt));
+            OnPropertyChanged(nameof(IsEmpty));
         }
     }
 

@@ -251,7 +251,7 @@ public partial class DiffViewerWindow : MetroWindow, INotifyPropertyChanged
 
     private void ToolButtonConfiguration_Click(object sender, RoutedEventArgs e)
     {
-        Addin.OpenConfiguration();
+        Addin?.OpenConfiguration();
     }
 
     private void btnCheckGrammar_Click(object sender, RoutedEventArgs e)

@@ -60,7 +60,7 @@ public class OpenAiConfiguration : AppConfiguration, INotifyPropertyChanged
         get => _openAiApiKey;
         set
         {
-            if (value == _azureOpenAiKey) return;
+            if (value == _openAiApiKey) return;
             _openAiApiKey = mmApp.EncryptString(value);
             OnPropertyChanged(nameof(OpenAiApiKey));
         }

@@ -380,8 +380,7 @@ public class MarkdownMonsterAiCompletions
 
     public bool HasError
     {
-        // Any non-empty message counts, including one left from an earlier call, since
-        // SetError(string) appends.
+        // Any non-empty message counts, including one left from an earlier call on this instance.
         get { return !string.IsNullOrEmpty(ErrorMessage); }
     }
 
@@ -394,9 +393,7 @@ public class MarkdownMonsterAiCompletions
             return;
         }
 
-        // Appends rather than replaces, so messages from successive failures run together unless
-        // SetError() is called with null first.
-        ErrorMessage += message;
+        ErrorMessage = message;
     }
 
     protected void SetError(Exception ex, bool checkInner = false)
@@ -411,7 +408,7 @@ public class MarkdownMonsterAiCompletions
         if (checkInner)
             e = ex.GetBaseException();
 
-        // Replaces any earlier message, unlike the string overload.
+        // Replaces any earlier message, as the string overload does.
         ErrorMessage = e.Message;
     }
     #endregion

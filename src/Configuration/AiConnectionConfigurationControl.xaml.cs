@@ -14,7 +14,7 @@ using UserControl = System.Windows.Controls.UserControl;
 namespace OpenAiAddin.Configuration;
 public partial class AiConnectionConfigurationControl : UserControl
 {
-    public OpenAiConfigurationForm Window { get; }
+    public OpenAiConfigurationForm Window => System.Windows.Window.GetWindow(this) as OpenAiConfigurationForm;
 
     public AiConnectionConfigurationControlModel Model { get; set; }
 
@@ -50,19 +50,24 @@ public partial class AiConnectionConfigurationControl : UserControl
             return;
 
         string apiKey = TextChatApiKey.Password ?? string.Empty;
-        if (apiKey != Model.ActiveConnection.ApiKey)
-        {
-            Model.UpdateApiKeyDisplay();
-        }
+        bool keyChanged = apiKey != Model.ActiveConnection.ApiKey;
 
         if (Model.IsImageMode)
             Model.ChatConfiguration.ActiveImageConnection.ApiKey = apiKey;
         else 
             Model.ActiveConnection.ApiKey = apiKey;
+
+        if (keyChanged)
+        {
+            Model.UpdateApiKeyDisplay();
+        }
     }
 
     private void ButtonValidateApiKey_Click(object sender, RoutedEventArgs e)
     {
+        if (Model.ActiveConnection == null)
+            return;
+
           var apiKey = Model.IsImageMode ? 
                       Model.ChatConfiguration.ActiveImageConnection.ApiKey : 
                       Model.ActiveConnection.ApiKey;

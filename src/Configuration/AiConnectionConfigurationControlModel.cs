@@ -16,14 +16,15 @@ namespace OpenAiAddin.Configuration;
 /// </summary>
 public class AiConnectionConfigurationControlModel : INotifyPropertyChanged
 {
-    public OpenAiConfigurationForm Window { get;  }
+    private readonly OpenAiConfigurationForm _window;
+    public OpenAiConfigurationForm Window => _window ?? ConfigurationControl?.Window;
     public AiConnectionConfigurationControl ConfigurationControl { get; }
 
     public ValidationErrorCollection ValidationErrors { get; } = new ValidationErrorCollection();
 
     public AiConnectionConfigurationControlModel(OpenAiConfigurationForm window, AiConnectionConfigurationControl aiConnectionConfigurationControl)
     {
-        Window = window;
+        _window = window;
         ConfigurationControl = aiConnectionConfigurationControl;
     }
 
@@ -92,7 +93,8 @@ public class AiConnectionConfigurationControlModel : INotifyPropertyChanged
                 // connection changes.
                 OnPropertyChanged(nameof(ApiKeyWatermark));
 
-                ConfigurationControl.UpdateDisplayControls(value.ProviderMode);
+                if (value != null)
+                    ConfigurationControl?.UpdateDisplayControls(value.ProviderMode);
             }
             else
             {
