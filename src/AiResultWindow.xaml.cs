@@ -77,9 +77,9 @@ public partial class AiResultWindow : MetroWindow
             var selection = await editor.GetSelectionRange();
             // Collapsing the selection to its end point makes the paste go after the selected text
             // instead of replacing it.
-            var p = new AcePosition { row = selection.EndRow, column = selection.EndColumn };
+            var position = new AcePosition { row = selection.EndRow, column = selection.EndColumn };
 
-            await editor.SetSelectionRange(p, p);
+            await editor.SetSelectionRange(position, position);
 
             // paste to end - with our without new lines
             await editor.SetSelectionAndFocus(resultText);

@@ -63,12 +63,12 @@ public partial class AiTranslateWindow : MetroWindow
             var selection = await editor.GetSelectionRange();
             // Collapses the line selection to one point, so the translation is inserted rather
             // than replacing the selected line.
-            var p = new AcePosition { row = selection.StartRow, column = selection.EndColumn };
+            var position = new AcePosition { row = selection.StartRow, column = selection.EndColumn };
 
             // Read from the TextBox, since the binding only updates the model on lost focus.
             string resultText = TextTranslatedText.Text;
 
-            await editor.SetSelectionRange(p, p);
+            await editor.SetSelectionRange(position, position);
             await editor.SetSelectionAndFocus(resultText);
 
             // close only if the window is still active

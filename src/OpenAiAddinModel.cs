@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Threading.Tasks;
 using MarkdownMonster;
 using MarkdownMonster.Annotations;
-using OpenAiAddin.Aimages;
+using OpenAiAddin.AiImages;
 using OpenAiAddin.Configuration;
 using Westwind.AI.Configuration;
 
@@ -57,7 +57,7 @@ public class OpenAiAddinModel : INotifyPropertyChanged
     /// false. Both prefix checks are case-sensitive.
     /// </summary>
     private bool isDallE3 => Connection?.ModelId?.StartsWith("dall-e") ?? true;
-    private bool isGtpImage1 => Connection?.ModelId?.StartsWith("gpt-image") ?? false;
+    private bool isGptImage1 => Connection?.ModelId?.StartsWith("gpt-image") ?? false;
 
 
     /// <summary>

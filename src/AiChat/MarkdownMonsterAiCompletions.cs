@@ -205,8 +205,8 @@ public class MarkdownMonsterAiCompletions
             return null;
         }
 
-        var translation = await CheckGrammar(text);
-        return translation;
+        var correctedText = await CheckGrammar(text);
+        return correctedText;
     }
 
     public async Task<string> CheckGrammar(string text, bool noStatus = false)
@@ -225,8 +225,8 @@ public class MarkdownMonsterAiCompletions
             if (!noStatus)
                 mmApp.Model.Window.ShowStatusProgress("Checking grammar...");
 
-            var translation = await client.CheckGrammar(text);
-            if (translation == null)
+            var correctedText = await client.CheckGrammar(text);
+            if (correctedText == null)
             {
                 var errorMessage = client.ErrorMessage;
                 if (!noStatus)
@@ -242,10 +242,10 @@ public class MarkdownMonsterAiCompletions
 
             // Returns the marker "EQ" when the service sends back the input unchanged, so callers
             // must test for it before treating the result as corrected text.
-            if (translation == text)
+            if (correctedText == text)
                 return "EQ";
 
-            return translation;
+            return correctedText;
         }
         catch (System.Exception ex)
         {

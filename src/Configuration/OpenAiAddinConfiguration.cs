@@ -132,19 +132,19 @@ public class OpenAiAddinConfiguration : AppConfiguration, INotifyPropertyChanged
     /// </summary>
     protected override IConfigurationProvider OnCreateDefaultProvider(string sectionName, object configData)
     {
-        var formsProvider = new JsonFileConfigurationProvider<OpenAiAddinConfiguration>()
+        var provider = new JsonFileConfigurationProvider<OpenAiAddinConfiguration>()
         {
             JsonConfigurationFile = Path.Combine(MarkdownMonster.mmApp.Configuration.CommonFolder, "OpenAiAddIn.json")
         };
 
         // A file that exists implies its folder exists. The folder is created only when both are
         // missing, so a first save has somewhere to write.
-        if (!File.Exists(formsProvider.JsonConfigurationFile) &&
-            !Directory.Exists(Path.GetDirectoryName(formsProvider.JsonConfigurationFile)))
+        if (!File.Exists(provider.JsonConfigurationFile) &&
+            !Directory.Exists(Path.GetDirectoryName(provider.JsonConfigurationFile)))
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(formsProvider.JsonConfigurationFile));
+            Directory.CreateDirectory(Path.GetDirectoryName(provider.JsonConfigurationFile));
         }
 
-        return formsProvider;
+        return provider;
     }
 }
