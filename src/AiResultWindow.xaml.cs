@@ -89,9 +89,8 @@ public partial class AiResultWindow : MetroWindow
         else
         {
             // replace at current cursor location
-            string resultText = TextResultText.Text;
             // Replace mode writes the result over the current selection.
-            await editor.SetSelectionAndFocus(resultText);
+            await editor.SetSelectionAndFocus(TextResultText.Text);
             Close();
         }
         

@@ -78,8 +78,7 @@ public partial class AiTranslateWindow : MetroWindow
         else
         {
             // replace at current cursor location
-            string resultText = TextTranslatedText.Text;
-            await editor.SetSelectionAndFocus(resultText);
+            await editor.SetSelectionAndFocus(TextTranslatedText.Text);
         }
     }
 

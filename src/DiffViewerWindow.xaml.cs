@@ -198,12 +198,11 @@ public partial class DiffViewerWindow : MetroWindow, INotifyPropertyChanged
 
     private void btnAcceptGrammar_Click(object sender, RoutedEventArgs e)
     {
-        var result = EditText;
         // The handler gets the edited text and the wrapped OldText, and decides what to do with
         // them. Nothing happens when no handler is set.
         Accepted?.Invoke(new GrammarResult
         {
-            NewText = result,
+            NewText = EditText,
             OldText = OldText,
             Accepted = true
         });

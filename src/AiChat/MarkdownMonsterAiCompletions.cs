@@ -34,8 +34,7 @@ public class MarkdownMonsterAiCompletions
             return null;
         }
 
-        var summary = await Summarize(text, summarySentences);
-        return summary;
+        return await Summarize(text, summarySentences);
     }
 
 
@@ -53,9 +52,7 @@ public class MarkdownMonsterAiCompletions
         // reaches Summarize as empty and fails there with "Nothing to summarize."
         text = MarkdownUtilities.StripFrontMatter(text);
 
-        var summary = await Summarize(text, summarySentences);
-
-        return summary;
+        return await Summarize(text, summarySentences);
     }
 
     /// <summary>
@@ -113,8 +110,7 @@ public class MarkdownMonsterAiCompletions
         if (text is null) text = string.Empty;
 
 
-        var translation = await Translate(text, sourceLanguage, targetLanguage);
-        return translation;
+        return await Translate(text, sourceLanguage, targetLanguage);
     }
 
     
@@ -131,8 +127,7 @@ public class MarkdownMonsterAiCompletions
         // As with summaries, a document that is only front matter fails in Translate, not here.
         text = MarkdownUtilities.StripFrontMatter(text);
 
-        var translation = await Translate(text, sourceLanguage,targetLanguage);
-        return translation;
+        return await Translate(text, sourceLanguage,targetLanguage);
     }
 
      
@@ -205,8 +200,7 @@ public class MarkdownMonsterAiCompletions
             return null;
         }
 
-        var correctedText = await CheckGrammar(text);
-        return correctedText;
+        return await CheckGrammar(text);
     }
 
     public async Task<string> CheckGrammar(string text, bool noStatus = false)
